@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -22,6 +23,15 @@ static class Game {
 		PlayerPrefs.DeleteAll ();
 		HZInterstitialAd.available = false;
 		ChartboostSDK.CBExternal.available = false;
+	}
+
+	/// <summary>
+	/// Sends what the engine logs from now on to the returned writer.
+	/// </summary>
+	public static StringWriter Log () {
+		StringWriter log = new StringWriter ();
+		Console.SetOut (log);
+		return log;
 	}
 
 	public static void Wait (float seconds) {
