@@ -12,6 +12,11 @@ public class Level {
 	public readonly GameManager manager;
 	public readonly GameObject truck;
 	public readonly FireScript[] fires;
+	public readonly GameObject jet;
+	/// <summary>
+	/// The fire, counted from 1, that the jet's particles hit; 0 for none.
+	/// </summary>
+	public int aimedFire;
 
 	public Level (int number) {
 		Host.Reset ();
@@ -63,6 +68,8 @@ public class Level {
 		m.SteamSpray.transform.parent = truck.transform;
 		m.SteamSpray.transform.localPosition = new Vector3 (0, 3, 0);
 		m.SteamSpray.AddComponent<MouseLooking> ().enabled = false;
+		jet = Place ("WaterJet", new Vector3 (), m.SteamSpray);
+		m.waterbutton.GetComponent<Button> ().onClick.AddListener (jet.AddComponent<WaterScript> ().WaterOnOff);
 
 		GameObject camera = m.MainCamera.gameObject;
 		camera.transform.parent = truck.transform;
@@ -73,7 +80,7 @@ public class Level {
 		orbit.target = truck;
 		orbit.enabled = false;
 
-		foreach (GameObject hidden in new[] { m.BuringFire, m.GameOver, m.MissionComplete, m.EscapeInstructions, m.waterbutton, m.SteamSpray, m.PoliceCar }) {
+		foreach (GameObject hidden in new[] { m.BuringFire, m.GameOver, m.MissionComplete, m.EscapeInstructions, m.waterbutton, m.SteamSpray, jet, m.PoliceCar }) {
 			hidden.SetActive (false);
 		}
 		Host.Frame (1 / 60f);
@@ -95,10 +102,14 @@ public class Level {
 	}
 
 	/// <summary>
-	/// Runs frames of 1/60 s for that many seconds.
+	/// Runs frames of 1/60 s for that many seconds. While the jet runs, one water particle a frame
+	/// hits the fire aimed at, if it still burns.
 	/// </summary>
 	public void Wait (float seconds) {
 		for (int frame = 0; frame < Math.Round (seconds * 60); frame++) {
+			if (jet.activeInHierarchy && aimedFire > 0 && fires [aimedFire - 1].gameObject.activeSelf) {
+				jet.SendMessage ("OnParticleCollision", fires [aimedFire - 1].gameObject);
+			}
 			Host.Frame (1 / 60f);
 		}
 	}
@@ -106,6 +117,17 @@ public class Level {
 	public void Drive (float x, float z, float speed) {
 		truck.transform.position = new Vector3 (x, 0, z);
 		truck.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, speed);
+	}
+
+	/// <summary>
+	/// Clicks the button if it is shown.
+	/// </summary>
+	public void Click (GameObject button) {
+		if (button.activeInHierarchy) {
+			button.GetComponent<Button> ().onClick.Invoke ();
+		} else {
+			Console.WriteLine (button.name + " is not shown");
+		}
 	}
 
 	public void Hit (string name) {

@@ -38,7 +38,11 @@ static class Program {
 					Input.mouseX = Number (words [1]);
 					Input.mouseY = Number (words [2]);
 				} else if (words [0] == "race") {
-					level.manager.race.GetComponent<UnityEngine.UI.Button> ().onClick.Invoke ();
+					level.Click (level.manager.race);
+				} else if (words [0] == "water") {
+					level.Click (level.manager.waterbutton);
+				} else if (words [0] == "aim" && int.Parse (words [1]) is int fire && fire >= 0 && fire <= level.fires.Length) {
+					level.aimedFire = fire;
 				} else if (words [0] == "escape") {
 					Input.keyDown = KeyCode.Escape;
 				} else {

@@ -155,4 +155,77 @@ public class LevelTests {
 		level.manager.race.GetComponent<Button> ().onClick.Invoke ();
 		Assert.Equal ("race\nI am here in c#\n", log.ToString ());
 	}
+
+	/// <summary>
+	/// Loads the level, takes water, parks at the finish and turns the jet on.
+	/// </summary>
+	static Level Spray (int number) {
+		Level level = Load (number);
+		level.Drive (100 * number, 50, 3);
+		level.Wait (0.1f);
+		level.Drive (100 * number, 150, 0);
+		level.Wait (0.1f);
+		level.Click (level.manager.waterbutton);
+		return level;
+	}
+
+	static void PutOutEveryFire (Level level) {
+		for (level.aimedFire = 1; level.aimedFire <= level.fires.Length; level.aimedFire++) {
+			level.Wait (100 / 60f);
+		}
+	}
+
+	[Fact]
+	public void Level1IsWonByPuttingOutEachFireAndPaysOnce () {
+		Level level = Spray (1);
+		GameManager m = level.manager;
+		StringWriter log = Game.Log ();
+		level.aimedFire = 1;
+		level.Wait (100 / 60f);
+		Assert.Equal (0, level.fires [0].transform.GetChild (0).GetComponent<ParticleSystem> ().maxParticles);
+		level.Wait (1.9f);
+		Assert.True (level.fires [0].gameObject.activeSelf);
+		level.Wait (0.2f);
+		Assert.False (level.fires [0].gameObject.activeSelf);
+		Assert.Equal (100, Parameters.Variables.heatlevel);
+		Assert.False (m.MissionComplete.activeSelf);
+
+		m.TimerObject.GetComponent<TimerScript> ().Timing = 50.5f;
+		level.aimedFire = 2;
+		level.Wait (100 / 60f);
+		Assert.True (m.MissionComplete.activeSelf);
+		Assert.Equal (480, Parameters.Variables.coins);
+		Assert.Equal (480, PlayerPrefs.GetInt ("coins"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("Level2"));
+		level.Click (m.waterbutton);
+		level.Wait (5);
+		Assert.Equal (480, Parameters.Variables.coins);
+		Assert.Equal ("Coins : 480", m.GameCompleteScore.text);
+		Assert.False (m.GameOver.activeSelf);
+		Assert.Contains ("LeadBoltWrapper.LoadInterstitial", log.ToString ());
+		Assert.DoesNotContain ("show", log.ToString ());
+	}
+
+	[Fact]
+	public void RateUsLevelWonShowsTheRatePanelUnlocksNothingAndHeyzapFirst () {
+		Level level = Spray (2);
+		HZInterstitialAd.available = true;
+		StringWriter log = Game.Log ();
+		PutOutEveryFire (level);
+		Assert.True (level.manager.Rateus.activeSelf);
+		Assert.False (level.manager.MissionComplete.activeSelf);
+		Assert.Equal (0, PlayerPrefs.GetInt ("Level3"));
+		Assert.Contains ("HZInterstitialAd.show menu", log.ToString ());
+		Assert.DoesNotContain ("LeadBolt", log.ToString ());
+	}
+
+	[Fact]
+	public void EmptyingTheTankEndsTheLevel () {
+		Level level = Spray (1);
+		level.Wait (9.9f);
+		Assert.False (level.manager.GameOver.activeSelf);
+		level.Wait (0.2f);
+		Assert.Equal (0, Parameters.Variables.waterlevel);
+		Assert.True (level.manager.GameOver.activeSelf);
+	}
 }
