@@ -296,7 +296,8 @@ public class GameManager : MonoBehaviour {
 
 		// doonce also guards the camera reset in the spray branch. Whichever sets it first keeps
 		// the other from running, so a collision game over cannot start once spraying has begun.
-		if (Parameters.Variables.collision >= Parameters.Variables.TotalCollision && !doonce) {
+		// Free roaming has no game over, so it never starts there.
+		if (Parameters.Variables.collision >= Parameters.Variables.TotalCollision && !doonce && !freeroaming) {
 			StartCoroutine(WaitForGameOver());
 			doonce=true;
 		}
@@ -318,6 +319,7 @@ public class GameManager : MonoBehaviour {
 				GameOverTimee.GetComponent<Text> ().text = "Time : " + timeleft;
 				GameOverScore.GetComponent<Text> ().text = "Coins : " + GameScore;
 
+				frametimer++;
 				if (frametimer % 3 == 0 && GameScore < TimerObject.GetComponent<TimerScript> ().Timing * 10 && timeleft > 0) {
 						timeleft--;
 						GameScore += 10;

@@ -137,6 +137,16 @@ public class LevelTests {
 		m.TimerObject.GetComponent<TimerScript> ().Timing = 0;
 		level.Wait (1);
 		Assert.False (m.GameOver.activeSelf);
+
+		for (int hit = 0; hit < Parameters.Variables.TotalCollision; hit++) {
+			level.Hit ("Wall");
+			level.Wait (1.1f);
+		}
+		level.Wait (10);
+		Assert.Equal ("Collision : 10/10", m.CollisionText.text);
+		Assert.False (m.PoliceCar.activeSelf || m.GameOver.activeSelf);
+		Assert.True (m.race.activeSelf);
+		Assert.NotEqual (RigidbodyConstraints.FreezeAll, level.truck.GetComponent<Rigidbody> ().constraints);
 	}
 
 	[Fact]
