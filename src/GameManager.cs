@@ -63,7 +63,7 @@ public class GameManager : MonoBehaviour {
 
 
 	public bool RateUs;
-	private bool ChartboostAdDisplayed;
+	private bool InterstitialDisplayed;
 	private bool showonce=true;
 	private bool freeroaming;
 	private bool SetCarPoitner;
@@ -126,8 +126,8 @@ public class GameManager : MonoBehaviour {
 		PointMarker.transform.position = new Vector3 (markerX, 0.34f, markerZ);
 		PointMapMarker.transform.position = new Vector3 (markerX, 205.6f, markerZ);
 		VictoryInitiated = false;
-		SetWeatherAndTimeOfDay ();
-		// This must run after SetWeatherAndTimeOfDay, because that call sets TimeLimit for the
+		SetLevelParameters ();
+		// This must run after SetLevelParameters, because that call sets TimeLimit for the
 		// current level.
 		TimerObject.GetComponent<TimerScript>().Timing = Parameters.Constants.TimeLimit;
 		Parameters.Variables.IsReady = true;
@@ -264,7 +264,7 @@ public class GameManager : MonoBehaviour {
 					// One interstitial is shown per level. On a win the order is Heyzap, then
 					// Chartboost, then LeadBolt. The game-over branch tries Chartboost before
 					// Heyzap.
-					if(!ChartboostAdDisplayed){
+					if(!InterstitialDisplayed){
 							AdMob.StartAdMob();
 
 						print("HZInterstitialAd.isAvailable(menu): "+HZInterstitialAd.isAvailable("menu"));
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour {
 					{
 						LeadBoltWrapper.LoadInterstitial();
 					}
-						ChartboostAdDisplayed=true;
+						InterstitialDisplayed=true;
 					}
 				}
 				
@@ -330,9 +330,9 @@ public class GameManager : MonoBehaviour {
 						oncefinish = true;
 				}
 				StartCoroutine (waitforad ());
-			if(!ChartboostAdDisplayed){
+			if(!InterstitialDisplayed){
 				AdMob.StartAdMob();
-					ChartboostAdDisplayed=true;
+					InterstitialDisplayed=true;
 				
 				print("ChartboostSDK.CBExternal.hasInterstitial(ChartboostSDK.CBLocation.Default)  "+ChartboostSDK.CBExternal.hasInterstitial(ChartboostSDK.CBLocation.Default));
 
@@ -435,7 +435,7 @@ public class GameManager : MonoBehaviour {
 			
 	}
 
-	void SetWeatherAndTimeOfDay () {
+	void SetLevelParameters () {
 		// Levels 1 to 20 set the time limit, damage, tank capacity and collision limit. Level 21
 		// is free roam, with no timer and no markers. Any other value leaves the previous static
 		// values in place.
