@@ -70,7 +70,7 @@ public class CalculateSpeed : MonoBehaviour {
 			// Keeps only one colour-swap coroutine pending; without it a new one would start every
 			// frame.
 			if (locking) {
-				StartCoroutine (waitforligths ());
+				StartCoroutine (waitforlights ());
 				locking = false;
 			}
 		} else if (blue) {
@@ -78,7 +78,7 @@ public class CalculateSpeed : MonoBehaviour {
 				LightsOnOff ();
 			}
 			if (locking) {
-				StartCoroutine (waitforligths ());
+				StartCoroutine (waitforlights ());
 				locking = false;
 			}
 		}
@@ -93,7 +93,7 @@ public class CalculateSpeed : MonoBehaviour {
 	/// <summary>
 	/// Wait for 2 secons before changing the lights color
 	/// </summary>
-	IEnumerator waitforligths(){
+	IEnumerator waitforlights(){
 		yield return new WaitForSeconds (2);
 		if (red) {
 			red=false;

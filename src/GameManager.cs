@@ -66,7 +66,7 @@ public class GameManager : MonoBehaviour {
 	private bool InterstitialDisplayed;
 	private bool showonce=true;
 	private bool freeroaming;
-	private bool SetCarPoitner;
+	private bool SetCarPointer;
 	private bool oncefinish;
 	private bool countcoins;
 	private bool watertaken;
@@ -429,8 +429,8 @@ public class GameManager : MonoBehaviour {
 				// Level 20 is the last level, so no further level is unlocked after it. Unlocks
 				// are stored under the key "Level" followed by the level number.
 				if (PlayerPrefs.GetInt ("CurrentLevel") != 20) {
-						int levelnumner = PlayerPrefs.GetInt ("CurrentLevel") + 1;
-						PlayerPrefs.SetInt ("Level" + levelnumner, 1);
+						int levelnumber = PlayerPrefs.GetInt ("CurrentLevel") + 1;
+						PlayerPrefs.SetInt ("Level" + levelnumber, 1);
 				}
 			
 	}
