@@ -83,7 +83,7 @@ public class CalculateSpeed : MonoBehaviour {
 			}
 		}
 		// Headlights alternate every 9th frame.
-		if (ftimer%(9)==0){
+		if (ftimer%9==0){
 			HeadLightsOnOff();
 		}
 

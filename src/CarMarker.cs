@@ -9,6 +9,6 @@ public class CarMarker : MonoBehaviour {
 	void Update () {
 		// Height is fixed; only x and z follow the vehicle.
 		gameObject.transform.position = new Vector3 (Vehicle.transform.position.x, 193.14f, Vehicle.transform.position.z);	
-		transform.transform.eulerAngles = new Vector3(270.0f,Vehicle.transform.eulerAngles.y,Vehicle.transform.eulerAngles.z);
+		transform.eulerAngles = new Vector3(270.0f,Vehicle.transform.eulerAngles.y,Vehicle.transform.eulerAngles.z);
 	}
 }

@@ -112,8 +112,8 @@ public class GameManager : MonoBehaviour {
 		// Spawns two fires per level number, so FireArea needs at least CurrentLevel * 2 children.
 		// Each fire adds 100 heat: level 3 spawns 6 fires and adds 600 to both the heat slider
 		// maximum and the heat level.
-		for (int i = 0; i <(PlayerPrefs.GetInt ("CurrentLevel"))*2; i++) {
-						GameObject FirePointnew = Instantiate (BuringFire, FireArea.transform.GetChild (i).transform.position, transform.rotation) as GameObject;
+		for (int i = 0; i <PlayerPrefs.GetInt ("CurrentLevel")*2; i++) {
+						GameObject FirePointnew = Instantiate (BuringFire, FireArea.transform.GetChild (i).position, transform.rotation) as GameObject;
 						FirePointnew.SetActive (true);
 			HeatLevel.maxValue+=100;
 			Parameters.Variables.heatlevel+=100;
@@ -132,9 +132,9 @@ public class GameManager : MonoBehaviour {
 		TimerObject.GetComponent<TimerScript>().Timing = Parameters.Constants.TimeLimit;
 		Parameters.Variables.IsReady = true;
 		if (Parameters.Variables.Sound) {
-						MainCamera.GetComponent<AudioSource> ().audio.Play ();
+						MainCamera.GetComponent<AudioSource> ().Play ();
 				} else {
-						MainCamera.GetComponent<AudioSource> ().audio.Pause ();
+						MainCamera.GetComponent<AudioSource> ().Pause ();
 				}
 
 		StartCoroutine (waitforinstructions ());
@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour {
       // The counter stops updating once the number of collisions passes the limit, so it stays
       // showing the limit.
       if (Parameters.Variables.collision <=Parameters.Variables.TotalCollision) {
-						CollisionText.GetComponent<Text> ().text = "Collision : " + Parameters.Variables.collision + "/" + Parameters.Variables.TotalCollision;
+						CollisionText.text = "Collision : " + Parameters.Variables.collision + "/" + Parameters.Variables.TotalCollision;
 			}
 		// watertaken latches: once the truck comes within 5 units of the water point, this block
 		// runs on every later frame, wherever the truck is.
@@ -247,8 +247,8 @@ public class GameManager : MonoBehaviour {
 							PlayerPrefs.SetInt ("coins", Parameters.Variables.coins);
 						}
 
-						GameCompleteTimee.GetComponent<Text>().text="Time : "+ timeleft;
-						GameCompleteScore.GetComponent<Text>().text="Coins : "+GameScore;
+						GameCompleteTimee.text="Time : "+ timeleft;
+						GameCompleteScore.text="Coins : "+GameScore;
 						frametimer++;
 						// This is the result tally. Every sixth frame it moves one second from
 						// timeleft into 10 coins of GameScore, and it stops when either the
@@ -316,8 +316,8 @@ public class GameManager : MonoBehaviour {
 				GameOver.SetActive (true);
 				Arrow.SetActive (false);
 				MapCamera.SetActive (false);
-				GameOverTimee.GetComponent<Text> ().text = "Time : " + timeleft;
-				GameOverScore.GetComponent<Text> ().text = "Coins : " + GameScore;
+				GameOverTimee.text = "Time : " + timeleft;
+				GameOverScore.text = "Coins : " + GameScore;
 
 				frametimer++;
 				if (frametimer % 3 == 0 && GameScore < TimerObject.GetComponent<TimerScript> ().Timing * 10 && timeleft > 0) {
@@ -325,7 +325,7 @@ public class GameManager : MonoBehaviour {
 						GameScore += 10;
 				}
 				if (Parameters.Variables.Sound && !oncefinish) {
-						MainCamera.GetComponent<AudioSource> ().audio.Pause ();
+						MainCamera.GetComponent<AudioSource> ().Pause ();
 						AudioSource.PlayClipAtPoint (LevelFail, canvas.transform.position, 5.0f);
 						oncefinish = true;
 				}
@@ -390,7 +390,7 @@ public class GameManager : MonoBehaviour {
 		CollisionCheckObject.SetActive(false);
 		MainCamera.GetComponent<RotateCamera> ().enabled = true;
 
-		MainCamera.GetComponent<AudioSource> ().audio.Pause ();
+		MainCamera.GetComponent<AudioSource> ().Pause ();
 
 		yield return new WaitForSeconds(10.0f);
 
@@ -422,7 +422,7 @@ public class GameManager : MonoBehaviour {
 		CarAudio.SetActive (false);
 		VictoryInitiated = true;
 		if(Parameters.Variables.Sound){
-			MainCamera.GetComponent<AudioSource> ().audio.Pause ();
+			MainCamera.GetComponent<AudioSource> ().Pause ();
 			AudioSource.PlayClipAtPoint(LevelComplete, canvas.transform.position, 5.0f);
 		}
 		MissionComplete.SetActive (true);
@@ -622,7 +622,7 @@ public class GameManager : MonoBehaviour {
 					}
 			case 21:
 				{
-					TimerObject.transform.gameObject.SetActive(false);
+					TimerObject.SetActive(false);
 					PointMarker.SetActive(false);
 					PointMapMarker.SetActive(false);
 					freeroaming=true;
