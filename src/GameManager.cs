@@ -104,10 +104,10 @@ public class GameManager : MonoBehaviour {
 
 		// Every per-level array is indexed by CurrentLevel - 1, so each needs one entry per
 		// playable level. Level 21 also reads index 20 here, so these arrays need 21 entries.
-		WaterPoint.transform.position = new Vector3 (WaterPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.x, WaterPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.y, WaterPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.z);
-		FinishPoint.transform.position = new Vector3 (FinishPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.x, FinishPoints[PlayerPrefs.GetInt("CurrentLevel") -1].transform.position.y, FinishPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.z);
-		FireArea.transform.position = new Vector3 (FirePoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.x, FirePoints[PlayerPrefs.GetInt("CurrentLevel") -1].transform.position.y, FirePoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position.z);
-		FireArea.transform.eulerAngles = new Vector3 (FirePoints[PlayerPrefs.GetInt ("CurrentLevel") - 1].transform.eulerAngles.x, FirePoints[PlayerPrefs.GetInt ("CurrentLevel") - 1].transform.eulerAngles.y, FirePoints[PlayerPrefs.GetInt ("CurrentLevel") - 1].transform.eulerAngles.z);
+		WaterPoint.transform.position = WaterPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position;
+		FinishPoint.transform.position = FinishPoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position;
+		FireArea.transform.position = FirePoints[PlayerPrefs.GetInt("CurrentLevel")-1].transform.position;
+		FireArea.transform.eulerAngles = FirePoints[PlayerPrefs.GetInt ("CurrentLevel") - 1].transform.eulerAngles;
 
 		// Spawns two fires per level number, so FireArea needs at least CurrentLevel * 2 children.
 		// Each fire adds 100 heat: level 3 spawns 6 fires and adds 600 to both the heat slider
@@ -384,7 +384,7 @@ public class GameManager : MonoBehaviour {
 		left.SetActive(false);
 		right.SetActive(false);
 		Arrow.SetActive(false);
-		PoliceCar.transform.position=new Vector3(PoliceCarPoint.transform.position.x,PoliceCarPoint.transform.position.y,PoliceCarPoint.transform.position.z);
+		PoliceCar.transform.position=PoliceCarPoint.transform.position;
 		PoliceCar.SetActive (true);
 		Player.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
 		CollisionCheckObject.SetActive(false);
